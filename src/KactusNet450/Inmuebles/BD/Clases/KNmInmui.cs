@@ -14,25 +14,25 @@ namespace KNmInmuiBD
     public class KNmInmui : IKNmInmui, IAppServer, IDisposable
     {
         String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
-        private IKactusWcfService com; object g_data_in, g_data_out; string g_Txterror, g_valueA, g_valueB;
+        private IKactusWcfService com; object g_data_in, g_data_out; string g_Txterror, g_Servidor, g_Servicio;
 
         public KNmInmui()
         {
         }
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_Servidor, g_Servicio);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String pStServidor, String pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Servidor = pStServidor;
+            g_Servicio = pStServicio;
 
-            com = new ServiceWrapper<IKactusWcfService>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKactusWcfService>(pStServidor, pStServicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

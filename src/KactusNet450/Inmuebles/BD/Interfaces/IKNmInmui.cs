@@ -6,7 +6,7 @@ namespace KNmInmuiBD
     [ComVisible(true)]
     public interface IKNmInmui
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String pStServidor, String pStServicio);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
         int Generic(object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();
