@@ -290,9 +290,8 @@ namespace KNmInmuiBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pDataIn = (object[])p_data_in;
                 object[] pDataOut;
-                int result = com.ProgramLogin(pDataIn, out pDataOut, out p_txtError);
+                int result = com.ProgramLogin((object[])p_data_in, out pDataOut, out p_txtError);
                 p_data_out = pDataOut;
 
                 return result;
@@ -413,9 +412,8 @@ namespace KNmInmuiBD
         {
             try
             {
-                object[] parametros = (object[])pArrPrograma;
                 object[] pOUT;
-                com.BuscarPathProgramaArreglo(parametros, pStParams, pStTipUsua, pStCodUsua, out pOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pOUT);
                 pDataOUT = pOUT;
             }
             catch (FaultException ex)
@@ -440,9 +438,7 @@ namespace KNmInmuiBD
         {
             try
             {
-                object[] parametros = (object[])pDataIN;
-                int result = com.GenerarRMT(parametros);
-                return result;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -466,8 +462,7 @@ namespace KNmInmuiBD
         {
             try
             {
-                object[] parametros = (object[])pDataIN;
-                com.AsignaEmpresa(parametros);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -492,9 +487,8 @@ namespace KNmInmuiBD
 
             try
             {
-                object[] parametros = (object[])pDataIN;
                 object[] pOUT;
-                int result = com.EjecutarSQL(parametros, out pOUT, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pOUT, out pStError);
                 pDataOUT = pOUT;
                 return result;
             }
@@ -505,18 +499,16 @@ namespace KNmInmuiBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] parametros = (object[])pDataIN;
                 object[] pOUT;
-                int result = com.EjecutarSQL(parametros, out pOUT, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pOUT, out pStError);
                 pDataOUT = pOUT;
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] parametros = (object[])pDataIN;
                 object[] pOUT;
-                int result = com.EjecutarSQL(parametros, out pOUT, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pOUT, out pStError);
                 pDataOUT = pOUT;
                 return result;
             }
