@@ -106,7 +106,7 @@ namespace KNmInmuiBD
 
             object[] parametros;
 
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 parametros = (object[])Params;
             }
@@ -151,7 +151,7 @@ namespace KNmInmuiBD
 
             object[] parametros;
 
-            if (!(Data is System.DBNull))
+            if (!(Data is DBNull))
             {
                 parametros = (object[])Data;
             }
@@ -323,7 +323,7 @@ namespace KNmInmuiBD
         public int Generic(object pDataIN, out object pDataOUT)
         {
             object[] parametros;
-            if (pDataIN is System.DBNull)
+            if (pDataIN is DBNull)
             {
                 parametros = new object[1];
                 parametros[0] = "";
